@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 public class Functions
 {
 	private static int keySize = 256;
-	private static string completeEncodedKey = "";
+	private static string completeEncodedKey = "T0IzS2I4dWpoWjRQTkEwa1VrL3RUdz09LC91b2JvTHlkblNqSHphak5HekZsdHhQTWdTRXpWaTlGN09uNG1CZTl5OTg9";
 
 
 	
@@ -85,7 +85,7 @@ public class Functions
 		rjmg.KeySize = keySize;
 		rjmg.BlockSize = 128;
 		rjmg.Mode = System.Security.Cryptography.CipherMode.CBC;
-		rjmg.Padding = System.Security.Cryptography.PaddingMode.ISO10126;
+		rjmg.Padding = System.Security.Cryptography.PaddingMode.PKCS7; // ISO10126 pads at random, and a key must encrypt the same each time
         
 		rjmg.IV = Convert.FromBase64String (System.Text.Encoding.UTF8.GetString (Convert.FromBase64String (completeEncodedKey)).Split (new char[]{','})[0]);
 		rjmg.Key = Convert.FromBase64String (System.Text.Encoding.UTF8.GetString (Convert.FromBase64String (completeEncodedKey)).Split (new char[]{','})[1]);

@@ -164,7 +164,7 @@ public class WrapperHandler : MonoBehaviour
 			topBar = (Core.instance.currentLayer as Game).menu;
 		}
 		
-		if(id == "com.example.qhtwz.step250")
+		if(id == "info.garrenia.qhtwz.step250")
 		{
 			if(Settings.Unlimited)
 				return;
@@ -175,7 +175,7 @@ public class WrapperHandler : MonoBehaviour
 				topBar.UpdateStep();
 		}
 		else
-		if(id == "com.example.qhtwz.step1000")
+		if(id == "info.garrenia.qhtwz.step1000")
 		{
 			if(Settings.Unlimited)
 				return;
@@ -186,7 +186,7 @@ public class WrapperHandler : MonoBehaviour
 				topBar.UpdateStep();
 		}
 		else
-		if(id == "com.example.qhtwz.unlimited")
+		if(id == "info.garrenia.qhtwz.unlimited")
 		{
 			Functions.SaveData("Unlimited", "1");
 			Settings.Unlimited = true;
@@ -196,13 +196,13 @@ public class WrapperHandler : MonoBehaviour
 				topBar.UpdateStep();
 		}
 		else
-		if(id == "com.example.qhtwz.speedup")
+		if(id == "info.garrenia.qhtwz.speedup")
 		{
 			Functions.SaveData("Speedup", "1");
 			Settings.span = 30;
 		}
 		else
-		if(id == "com.example.qhtwz.limit2x")
+		if(id == "info.garrenia.qhtwz.limit2x")
 		{
 			if(Functions.hasKey("limit2x"))
 				return;
