@@ -116,7 +116,7 @@ public class TopBar : FContainer
 		DateTime date1 = Convert.ToDateTime(PlayerPrefs.GetString("Timer"));
 		DateTime date2 = DateTime.Now;
 		double secondsLeft = Settings.span - (date2 - date1).TotalSeconds;
-		title_b1.scaleX = (float)(date2 - date1).TotalSeconds / 60f;
+		title_b1.scaleX = (float)(date2 - date1).TotalSeconds / Settings.span;
 		while (secondsLeft <= 0)
 		{
 			title_b1.scaleX = 1f;
