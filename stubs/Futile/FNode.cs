@@ -255,7 +255,6 @@ public class FButton : FContainer, FSingleTouchableInterface
 
 	public void HandleSingleTouchCanceled (FTouch touch)
 	{
-		sprite.SetElementByName (_upElementName);
 	}
 
 	/// <summary>

@@ -126,17 +126,15 @@ public class FTouchManager
 			FSingleTouchableInterface owner;
 			if (!owners.TryGetValue (touch.fingerId, out owner))
 				continue;
-			if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+			if (touch.phase == TouchPhase.Ended)
 				owners.Remove (touch.fingerId);
 			// A node that left the stage or stopped taking touches gets no more of its touch.
 			if (!singleTouchables.Contains (owner))
 				continue;
 			if (touch.phase == TouchPhase.Moved)
 				owner.HandleSingleTouchMoved (fTouch);
-			else if (touch.phase == TouchPhase.Ended)
+			else
 				owner.HandleSingleTouchEnded (fTouch);
-			else if (touch.phase == TouchPhase.Canceled)
-				owner.HandleSingleTouchCanceled (fTouch);
 		}
 	}
 }
