@@ -18,11 +18,8 @@ namespace UnityEngine
 
 	public class GameObject
 	{
-		public string name;
-
 		public GameObject (string name)
 		{
-			this.name = name;
 		}
 
 		public T AddComponent<T> () where T : Component, new()
