@@ -14,7 +14,7 @@ public class Functions
 	{
 		for (int t = 0; t < arr.Length; t++) {
 			int tmp = arr [t];
-			int r = UnityEngine.Random.Range (0, arr.Length);
+			int r = UnityEngine.Random.Range (t, arr.Length);
 			arr [t] = arr [r];
 			arr [r] = tmp;
 		}
@@ -35,7 +35,7 @@ public class Functions
 		string newKey = Encrypt (key, completeEncodedKey, keySize);
 		string encrypedData = PlayerPrefs.GetString (newKey);
 		string decodedKey = Decrypt (encrypedData, completeEncodedKey, keySize);
-		string origKey = decodedKey.Substring (0, key.Length);
+		string origKey = decodedKey.Substring (0, Math.Min (key.Length, decodedKey.Length));
 		if (origKey != key) {
 			return "0";
 		}

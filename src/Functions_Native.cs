@@ -132,6 +132,7 @@ public class Functions_Native
 		#if UNITY_IPHONE
 		AndroidJavaClass JC = new AndroidJavaClass ("cn.pridelio.Wrapper");
 		JC.CallStatic ("Share");
+		JC.Dispose ();
 		#else
 		using (AndroidJavaClass JC = new AndroidJavaClass("cn.pridelio.Wrapper"))
 		{

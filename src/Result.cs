@@ -219,7 +219,7 @@ public class Result : FContainer
 		}
 		finalIntScore = score;
 		string highScoreString = Functions.LoadData ("Score");
-		// Throws if no "Score" was saved yet or it is not numeric.
+		// Throws if "Score" is not numeric.
 		long highScore = Convert.ToInt64 (highScoreString);
 		_oldScoreForReviewCheck = highScore;
 		if (score > highScore) {
