@@ -22,12 +22,10 @@ public class Core : MonoBehaviour
 		gameObject.AddComponent<Futile> ().Init ();
 		Futile.atlasManager.LoadAtlas ("Atlases/Game");
 
-		// A first run seeds the values that the game reads without asking whether they are there.
+		// A first run seeds the steps; a value never saved loads as "0".
 		if (!Functions.hasKey ("Step")) {
 			Functions.SaveData ("Step", "100");
 			Functions.SaveData ("Maxstep", "100");
-			Functions.SaveData ("Score", "0");
-			Functions.SaveData ("Reviewed", "0");
 		}
 		// What the purchases saved, and the music setting of Setup: only 1 means on.
 		Settings.Unlimited = Functions.hasKey ("Unlimited");
