@@ -136,8 +136,7 @@ public class Game : FContainer, FSingleTouchableInterface {
 				// maximum. An existing entry is left as is.
 				if (GM.Step < GM.MaxStep) {
 						if (!PlayerPrefs.HasKey ("Timer")) {
-								string now = DateTime.Now.ToString ();
-								PlayerPrefs.SetString ("Timer", now);
+								PlayerPrefs.SetString ("Timer", DateTime.Now.ToString ());
 						}
 				}
 		}
@@ -330,8 +329,7 @@ public class Game : FContainer, FSingleTouchableInterface {
 						string json = Functions.LoadData("archive");
 						List<object> list = Json.Deserialize(json) as List<object>;
 						for (int i = 0; i < 16; i++) {
-								int val = Convert.ToInt16(list[i]);
-								result[i] = val;
+								result[i] = Convert.ToInt16(list[i]);
 						}
 						EnableSingleTouch();
 				} else {
@@ -367,7 +365,7 @@ public class Game : FContainer, FSingleTouchableInterface {
 								number++;
 						}
 
-						for (int i = index; i < 9; i++) {
+						for (int i = index; i < initNumber; i++) {
 								result[index++] = 3;
 						}
 
@@ -634,10 +632,8 @@ public class Game : FContainer, FSingleTouchableInterface {
 
 				// A merge pair is only marked once the cards overlap on screen. A pair that cannot
 				// merge stops the source, and its tween sends it back to its own cell.
-				bool isIntersect = source.rect.CheckIntersect(target.rect);
-				if (isIntersect) {
-						bool flag = CheckMixable(source, target);
-						if (!flag) {
+				if (source.rect.CheckIntersect(target.rect)) {
+						if (!CheckMixable(source, target)) {
 								source.isMovable = false;
 								source.vx = rects[source.py][source.px].x;
 								source.vy = rects[source.py][source.px].y;
@@ -650,8 +646,7 @@ public class Game : FContainer, FSingleTouchableInterface {
 								// The target fades and shrinks as the source gets closer. At
 								// distance 64 the alpha is 1.2 - 64/127 ≈ 0.70 and the scale is 1
 								// - 64/300 ≈ 0.79. At 127 the alpha reaches about 0.2.
-								float alpha = 1.2f - Mathf.Abs(distance) / 127;
-								target.alpha = alpha;
+								target.alpha = 1.2f - Mathf.Abs(distance) / 127;
 								target.scale = 1 - (Mathf.Abs(distance) / 300);
 						}
 				}
@@ -900,14 +895,11 @@ public class Game : FContainer, FSingleTouchableInterface {
 							Card card = cards[i][j];
 							if (card == null) continue;
 
-							float vx = rects[card.py][card.px].x;
-							float vy = rects[card.py][card.px].y;
-
 							Go.killAllTweensWithTarget(card);
 							card.scale = 1;
 							card.alpha = 1;
-							card.x = vx;
-							card.y = vy;
+							card.x = rects[card.py][card.px].x;
+							card.y = rects[card.py][card.px].y;
 							card.vx = card.x;
 							card.vy = card.y;
 					}
@@ -921,18 +913,15 @@ public class Game : FContainer, FSingleTouchableInterface {
 								Card card = cards[i][j];
 								if (card == null) continue;
 
-								float vx = rects[card.py][card.px].x;
-								float vy = rects[card.py][card.px].y;
-
-								card.vx = vx;
-								card.vy = vy;
+								card.vx = rects[card.py][card.px].x;
+								card.vy = rects[card.py][card.px].y;
 						}
 				}
 		}
 
 		private void Mix()
 		{
-				bool flag = false;
+				bool isMixed = false;
 				for (int i = 0; i < 4; i++) {
 						for (int j = 0; j < 4; j++) {
 								Card card = cards[i][j];
@@ -971,16 +960,16 @@ public class Game : FContainer, FSingleTouchableInterface {
 										card.sprite.SetElementByName(card.tag + ".png");
 										card.EffectMix();
 
-										flag = true;
+										isMixed = true;
 								}
 						}
 				}
 				if (_isTutorial) {
-					if (step == 4 && flag) {
+					if (step == 4 && isMixed) {
 						NextTutorial();
-					} else if (step == 8 && flag) {
+					} else if (step == 8 && isMixed) {
 						step++;
-					} else if (step == 12 && flag) {
+					} else if (step == 12 && isMixed) {
 							NextTutorial();
 					} else if (step == 13) {
 						for (int i = 0; i < 4; i++) {
@@ -1112,26 +1101,24 @@ public class Game : FContainer, FSingleTouchableInterface {
 				// is why deltaY < 0 maps to "up" below.
 				float deltaX = startPosition.x - touch.position.x;
 				float deltaY = startPosition.y - touch.position.y;
-				// This local shadows the field of the same name; the field is only changed inside
-				// Move.
-				float distance = Vector2.Distance(startPosition, touch.position);
+				float dragLength = Vector2.Distance(startPosition, touch.position);
 
 				// Acos of deltaX over the straight-line distance gives 0 to 180 degrees. Between
 				// 45 and 135 the drag counts as vertical, otherwise as horizontal. Both tests also
 				// need more than 15 pixels on that axis, so a tiny jitter sets no direction.
-				float cos = (float)Math.Acos(deltaX / distance);
-				float angle = 180 / Mathf.PI * cos;
-				bool condition_1 = (angle >= 45 && angle <= 135) && (deltaY > 15 || deltaY < -15);
-				bool condition_2 = (angle < 45 || angle > 135) && (deltaX > 15 || deltaX < -15);
+				float radians = (float)Math.Acos(deltaX / dragLength);
+				float angle = 180 / Mathf.PI * radians;
+				bool isVertical = (angle >= 45 && angle <= 135) && (deltaY > 15 || deltaY < -15);
+				bool isHorizontal = (angle < 45 || angle > 135) && (deltaX > 15 || deltaX < -15);
 
 				// The direction locks on the first qualifying move and stays fixed until the touch
 				// ends, so a drag cannot turn midway.
 				if (null == direction) {
-						if (condition_1) {
+						if (isVertical) {
 								direction = deltaY < 0 ? "up" : "down";
 								FSoundManager.PlaySound("se_click2");
 						}
-						if (!condition_1 && condition_2) {
+						if (!isVertical && isHorizontal) {
 								direction = deltaX < 0 ? "right" : "left";
 								FSoundManager.PlaySound("se_click2");
 						}
@@ -1150,14 +1137,14 @@ public class Game : FContainer, FSingleTouchableInterface {
 				if (null == direction)
 						return;
 
-				bool flag = false;
+				bool isFarEnough = false;
 				if (direction == "up" || direction == "right") {
 						if (distance >= 20) {
-								flag = true;
+								isFarEnough = true;
 						}
 				} else if (direction == "down" || direction == "left") {
 						if (distance <= -20) {
-								flag = true;
+								isFarEnough = true;
 						}
 				}
 
@@ -1175,7 +1162,7 @@ public class Game : FContainer, FSingleTouchableInterface {
 						Move(_touch);
 				}
 
-				if (flag) {
+				if (isFarEnough) {
 						Mix();
 						ChangePositions();
 						ResortCardMap();
