@@ -18,7 +18,7 @@ public class Intro : FContainer
 	private FSprite menu_bg12;
 
 	/// <summary>
-	/// Indices 0..2 hold logo_4, logo_5 and logo_6; nothing in this class reads the list after
+	/// Indices 0..2 hold logo_3, logo_4 and logo_5; nothing in this class reads the list after
 	/// filling it.
 	/// </summary>
 	private List<FSprite> logos = new List<FSprite>();
@@ -46,11 +46,11 @@ public class Intro : FContainer
 
 		// Logo
 		FSprite logo_1 = new FSprite( "logo_1.png" ) { x = 143, y = 313 };
-		HButton logo_2 = new HButton( "button_start.png" ) { x = 0, y = -48 };
-		FSprite logo_3 = new FSprite( "logo_2.png" ) { x = -147, y = 362 };
-		FSprite logo_4 = new FSprite( "logo_3.png" ) { x = -241, y = 287 };
-		FSprite logo_5 = new FSprite( "logo_4.png" ) { x = -147, y = 287 };
-		FSprite logo_6 = new FSprite( "logo_5.png" ) { x = -54, y = 287 };
+		HButton start_button = new HButton( "button_start.png" ) { x = 0, y = -48 };
+		FSprite logo_2 = new FSprite( "logo_2.png" ) { x = -147, y = 362 };
+		FSprite logo_3 = new FSprite( "logo_3.png" ) { x = -241, y = 287 };
+		FSprite logo_4 = new FSprite( "logo_4.png" ) { x = -147, y = 287 };
+		FSprite logo_5 = new FSprite( "logo_5.png" ) { x = -54, y = 287 };
 		
 		// Buttons
 		HButton moregame_button = new HButton( "button_mg.png" ) { x = 210, y = -364 };
@@ -64,19 +64,19 @@ public class Intro : FContainer
 		AddChild( menu_bg11 );
 		AddChild( menu_bg12 );
 		AddChild( logo_1 );
+		AddChild( start_button );
 		AddChild( logo_2 );
 		AddChild( logo_3 );
 		AddChild( logo_4 );
 		AddChild( logo_5 );
-		AddChild( logo_6 );
 		AddChild( moregame_button );
 		AddChild( set_button );
 		AddChild( gc_button );
 		AddChild( help_button );
 
+		logos.Add(logo_3);
 		logos.Add(logo_4);
 		logos.Add(logo_5);
-		logos.Add(logo_6);
 
 		// Moregame button
 		if (!Functions_Native.IsMoregameEnable()) {
@@ -92,7 +92,7 @@ public class Intro : FContainer
 		};
 
 		// Starting the game button
-		logo_2.SignalRelease += delegate(FButton button) {
+		start_button.SignalRelease += delegate(FButton button) {
 			Core.instance.GoToPage( typeof( Game ), null );
 		};
 
