@@ -170,7 +170,7 @@ public class Functions_Native
 		}
 	}
 
-	public static void ShowOffWall (string val)
+	public static void ShowOfferWall (string val)
 	{
 		#if UNITY_IPHONE
 		AndroidJavaClass JC = new AndroidJavaClass("cn.pridelio.Wrapper");

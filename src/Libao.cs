@@ -29,24 +29,24 @@ public class Libao : FContainer
 		// The native list ends with a trailing comma; an empty string here would throw, so it must
 		// return at least one character.
 		resultString = resultString.Remove (resultString.Length - 1, 1); //remove last ","
-		string[] separatorStrings = resultString.Split (new char[] { ',' });
+		string[] offerWalls = resultString.Split (new char[] { ',' });
 		// Only four buttons exist, so more than four entries would index past the array.
-		for (int i = 0; i < separatorStrings.Length; i++) {
+		for (int i = 0; i < offerWalls.Length; i++) {
 			buttons [i].x = i * buttons [i].sprite.width * 1.1f;
 			// Centres the row: for 2 buttons of width 100, offsets are (-55, 55).
-			buttons [i].x -= (((float)(separatorStrings.Length) / 2.0f * buttons [i].sprite.width) - buttons [i].sprite.width / 2) * 1.1f;
+			buttons [i].x -= ((offerWalls.Length / 2.0f * buttons [i].sprite.width) - buttons [i].sprite.width / 2) * 1.1f;
 		}
-		for (int i = 0; i < separatorStrings.Length; i++) {
+		for (int i = 0; i < offerWalls.Length; i++) {
 			FSprite tmpCat = new FSprite ("lb_icon" + (i + 1) + "_n.png");
 			tmpCat.x = buttons [i].x;
 			tmpCat.y = -60;
 			AddChild (tmpCat);
 			// The provider name is stored on the button so the shared handler knows which wall to
 			// open.
-			buttons [i].data = separatorStrings [i];
+			buttons [i].data = offerWalls [i];
 			AddChild (buttons [i]);
 			buttons [i].SignalRelease += delegate(FButton button) {
-				Functions_Native.ShowOffWall (button.data.ToString ());
+				Functions_Native.ShowOfferWall (button.data.ToString ());
 			};
 		}
 
