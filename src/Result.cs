@@ -90,22 +90,22 @@ public class Result : FContainer
 
 		// Names line up one to one with scoreCats order.
 		string[] names = new string[]{"大树","小木屋","帐篷","毡房","宫殿","金字塔","光之塔","圣山"};
-		Color textColor = (Color)new Color32((byte)115,(byte)115,(byte)115,byte.MaxValue);
+		Color textColor = new Color32(115,115,115,byte.MaxValue);
 		List<FSprite> scoreTitles = new List<FSprite> ();
 		for (int i = 0; i < scoreCats.Count; i ++)
 		{
-			HSysLabel ntmpLabel = new HSysLabel (true, false, false);
-			ntmpLabel.text = names[i];
-			ntmpLabel.size = 34;
-			ntmpLabel.x = scoreCats [i].x + 52;
-			ntmpLabel.y = scoreCats [i].y + 18;
-			ntmpLabel.textMesh.anchor = TextAnchor.MiddleLeft;
-			ntmpLabel.color = textColor;
-			AddChild (ntmpLabel);
+			HSysLabel nameLabel = new HSysLabel (true, false, false);
+			nameLabel.text = names[i];
+			nameLabel.size = 34;
+			nameLabel.x = scoreCats [i].x + 52;
+			nameLabel.y = scoreCats [i].y + 18;
+			nameLabel.textMesh.anchor = TextAnchor.MiddleLeft;
+			nameLabel.color = textColor;
+			AddChild (nameLabel);
 
 			FSprite scoreTitle = new FSprite ("over_score1.png");
-			scoreTitle.x = ntmpLabel.x + 32;
-			scoreTitle.y = ntmpLabel.y - 42;
+			scoreTitle.x = nameLabel.x + 32;
+			scoreTitle.y = nameLabel.y - 42;
 			scoreTitles.Add (scoreTitle);
 			HExtraLabel scoreLabel = new HExtraLabel ("over_iconaddnumber", "0", 10) { x = scoreTitle.x + 32, y = scoreTitle.y };
 			scoreLabels.Add (scoreLabel);
@@ -173,7 +173,7 @@ public class Result : FContainer
 
 	private void Count ()
 	{
-		Dictionary<int, int> index = new Dictionary<int, int>() {
+		Dictionary<int, int> ranks = new Dictionary<int, int>() {
 			{3, 1},
 			{6, 2},
 			{12, 3},
@@ -205,17 +205,17 @@ public class Result : FContainer
 		archive.RemoveAt (archive.Count - 1);
 		long score = 0;
 		for (int i = 0; i < archive.Count; i++) {
-			// 1 and 2 are skipped; any value not among the index keys throws KeyNotFoundException.
+			// 1 and 2 are skipped; any value not among the keys of ranks throws KeyNotFoundException.
 			int num = Convert.ToInt32 (archive [i]);
 			if(num == 1 || num == 2){
 				continue;
 			}
-			int p = index [num];
+			int rank = ranks [num];
 			// Value worth is 3 to the power of its rank: 12 has rank 3, so each one adds 27; 1536
 			// adds 59049.
-			double ret = System.Math.Pow (3.0, (double)(p));
-			score += (int)ret;
-			scoreTable[num] = scoreTable[num] + (int)ret;
+			double worth = System.Math.Pow (3.0, rank);
+			score += (int)worth;
+			scoreTable[num] = scoreTable[num] + (int)worth;
 		}
 		finalIntScore = score;
 		string highScoreString = Functions.LoadData ("Score");

@@ -11,13 +11,13 @@ public class Shop : FContainer
 		FSprite text = new FSprite("shop_t1.png"){x=0,y=0};
 		// Replaces the sprite above; only the second one is added.
 		text = new FSprite ("shop_t1_mm.png");
-		HButton filterButton = new HButton ("button_hf.png"){ x = -115, y = -365 };
-		HButton fbButton = new HButton ("button_enterback.png"){ x = 155, y = -365 };
+		HButton restoreButton = new HButton ("button_hf.png"){ x = -115, y = -365 };
+		HButton backButton = new HButton ("button_enterback.png"){ x = 155, y = -365 };
 		AddChild (bg);
 		AddChild (title);
 		AddChild (text);
-		AddChild (filterButton);
-		AddChild (fbButton);
+		AddChild (restoreButton);
+		AddChild (backButton);
 		HButton b5 = new HButton("button_buy.png"){x=229,y=250};
 		HButton b4 = new HButton("button_buy.png"){x=229,y=124};
 		HButton b3 = new HButton("button_buy.png"){x=229,y=-2};
@@ -37,30 +37,30 @@ public class Shop : FContainer
 		buttons.Add(b2);
 		buttons.Add(b1);
 
-		string[] param = new string[]{
+		string[] productIds = new string[]{
 			"info.garrenia.qhtwz.step250",
 			"info.garrenia.qhtwz.step1000",
 			"info.garrenia.qhtwz.unlimited",
 			"info.garrenia.qhtwz.speedup",
 			"info.garrenia.qhtwz.limit2x"
 		};
-		// Bound to 5 so buttons and param must both keep five entries.
+		// Bound to 5 so buttons and productIds must both keep five entries.
 		for (int i = 0; i < 5; i++) {
-			buttons[i].data = param[i];
+			buttons[i].data = productIds[i];
 			buttons[i].SignalRelease += ButtonHandler;
 		}
 
-		fbButton.SignalRelease += delegate(FButton button) {
+		backButton.SignalRelease += delegate(FButton button) {
 			RemoveFromContainer();
 		};
 
-		filterButton.SignalRelease += delegate(FButton button) {
+		restoreButton.SignalRelease += delegate(FButton button) {
 			Functions_Native.Restore();
 		};
 
 		// Restore button is hidden and untouchable, and the back button is centred.
-		filterButton.scale = 0;
-		fbButton.x = 0;
+		restoreButton.scale = 0;
+		backButton.x = 0;
 	}
 
 	private void ButtonHandler (FButton button)
