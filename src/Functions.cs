@@ -23,9 +23,8 @@ public class Functions
 
 	public static void SaveData (string key, string data)
 	{
-		string encodedKey = key + data;
 		string newKey = Encrypt (key, completeEncodedKey, keySize);
-		string newData = Encrypt (encodedKey, completeEncodedKey, keySize);
+		string newData = Encrypt (key + data, completeEncodedKey, keySize);
 		PlayerPrefs.SetString (newKey, newData);
 		PlayerPrefs.Save ();
 	}
@@ -33,14 +32,13 @@ public class Functions
 	public static string LoadData (string key)
 	{
 		string newKey = Encrypt (key, completeEncodedKey, keySize);
-		string encrypedData = PlayerPrefs.GetString (newKey);
-		string decodedKey = Decrypt (encrypedData, completeEncodedKey, keySize);
-		string origKey = decodedKey.Substring (0, Math.Min (key.Length, decodedKey.Length));
+		string encryptedData = PlayerPrefs.GetString (newKey);
+		string decoded = Decrypt (encryptedData, completeEncodedKey, keySize);
+		string origKey = decoded.Substring (0, Math.Min (key.Length, decoded.Length));
 		if (origKey != key) {
 			return "0";
 		}
-		string dateData = decodedKey.Remove (0, key.Length);
-		return dateData;
+		return decoded.Remove (0, key.Length);
 	}
 
 	public static bool hasKey (string key)
@@ -93,8 +91,7 @@ public class Functions
 		byte[] plainText = System.Text.Encoding.UTF8.GetBytes (plainStr);
 		System.Security.Cryptography.ICryptoTransform ct = rjmg.CreateEncryptor ();
 		byte[] cipherBytes = ct.TransformFinalBlock (plainText, 0, plainText.Length);
-		string encrypedStr = Convert.ToBase64String (cipherBytes);
-		return encrypedStr;
+		return Convert.ToBase64String (cipherBytes);
 
 	}
 

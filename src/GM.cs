@@ -5,9 +5,9 @@ public class GM
 	public static void AddStep (int number)
 	{
 		string str = Functions.LoadData("Step");
-		int sn = System.Convert.ToInt32(str);
-		sn += number;
-		Functions.SaveData("Step", sn.ToString());		
+		int step = System.Convert.ToInt32(str);
+		step += number;
+		Functions.SaveData("Step", step.ToString());		
 	}
 
 	public static void UseStep ()

@@ -58,12 +58,11 @@ public class TopBar : FContainer
 		{
 			Core.instance.GoToPage(typeof(Intro), null);
 		};
-		string str_score = Functions.LoadData("Score");
-		HLabel number2 = new HLabel("shop_mbg_number2", str_score, 10);
-		number2.x = title_s.x + 40;
-		number2.y = title_s.y;
-		number2.setAlign("right");
-		AddChild(number2);
+		HLabel scoreLabel = new HLabel("shop_mbg_number2", Functions.LoadData("Score"), 10);
+		scoreLabel.x = title_s.x + 40;
+		scoreLabel.y = title_s.y;
+		scoreLabel.setAlign("right");
+		AddChild(scoreLabel);
 		step = new HLabel("shop_mbg_number1", GM.Step.ToString(), 10);
 		step.x = title_b.x + 64;
 		step.y = title_b.y;
@@ -129,8 +128,7 @@ public class TopBar : FContainer
 				UpdateStep();
 				return;
 			}
-			string serverVal = PlayerPrefs.GetString("Timer");
-			DateTime timer = Convert.ToDateTime(serverVal);
+			DateTime timer = Convert.ToDateTime(PlayerPrefs.GetString("Timer"));
 			DateTime newTimer = timer.AddMinutes(Settings.span/60f);
 			PlayerPrefs.SetString("Timer", newTimer.ToString());
 			UpdateStep();
@@ -209,9 +207,7 @@ public class WrapperHandler : MonoBehaviour
 			
 			Functions.SaveData("limit2x", "1");
 			
-			int maxStep = GM.MaxStep;
-			maxStep*=2;
-			GM.MaxStep = maxStep;
+			GM.MaxStep *= 2;
 		}
 	}
 	
@@ -221,8 +217,7 @@ public class WrapperHandler : MonoBehaviour
 		Game game = Core.instance.currentLayer as Game;
 		if(game != null)
 		{
-			TopBar topBar = game.menu;
-			topBar.UpdateStep();
+			game.menu.UpdateStep();
 		}
 	}
 	
@@ -233,8 +228,7 @@ public class WrapperHandler : MonoBehaviour
 		
 		if(Core.instance.currentLayer.GetType() == typeof(Game))
 		{
-			TopBar topBar = (Core.instance.currentLayer as Game).menu;
-			topBar.UpdateStep();
+			(Core.instance.currentLayer as Game).menu.UpdateStep();
 		}
 	}
 }
